@@ -1,0 +1,118 @@
+using UnityEngine;
+
+using System; 
+using System.IO;
+using System.Xml; 
+
+using System.Text;
+
+using System.Collections.Generic;
+
+public class XMLUploader
+{
+    /**********************************\
+    * Date Pattern that we use; must be unlikely to appear in names anywhere
+    \**********************************/
+    public static string datePatt_date = "yyMMdd";
+    /// <summary>
+    /// Two digit years make ordering valid only within one century.
+    /// </summary>
+    public static string datePatt_time = "HHmmss";
+
+    static int smDownloadWaitInSeconds = 10;
+
+    static string smPHPScript = @"http://www.levels.example/test/upload.php";
+    static string smXMLPathPrefix = @"http://www.levels.example/xml/";
+
+    private List<string> directories = new List<string>();
+
+    /**********************************\
+    * State Info
+    \**********************************/
+    public string mUserName = string.Empty;
+    private string log = string.Empty;
+    public string mLog
+    {
+        get { return log; }
+    }
+
+    /**********************************\
+    * Read from XML File
+    \**********************************/
+    String xml_path; 
+    XmlDocument mXmlDocument = null;
+
+    /**********************************\
+    * Parse data
+    \**********************************/
+    public bool mFileUploaded = false;
+
+    /**********************************\
+    * Default Constructor
+    \**********************************/
+    public XMLUploader(string inName, XmlDocument inDocument)
+    {
+        mUserName = inName;
+        mXmlDocument = inDocument;
+    }
+
+    public bool UploadLevelCR()
+    {
+        CustomLogger.LogToGame("Commencing Upload!", CustomLogger.LOGTYPE.MESSAGE);
+        // ASCII encoding turns any non-ASCII character in the document into '?'.
+        byte[] levelData = System.Text.Encoding.ASCII.GetBytes(mXmlDocument.OuterXml);
+
+        string fileName = GetXmlFileName(mUserName);
+        CustomLogger.LogToGame("xml file name is: " + fileName, CustomLogger.LOGTYPE.MESSAGE);
+        /**********************************\
+        * the PHP script expects a multiparform
+        * send as parameters
+        * - action	value 'level upload'
+        * - file	value 'file'
+        * - file	value [file contents]
+        \**********************************/
+        WWWForm form = new WWWForm();
+        form.AddField("action", "level upload");
+        form.AddField("file", "file");
+        form.AddBinaryData("file", levelData, fileName, "text/xml");
+
+        // provide form as postdata
+        WWW download = new WWW(smPHPScript, form);
+
+        // wait till we are done uploading
+        DateTime wait_time = DateTime.Now.AddSeconds(smDownloadWaitInSeconds);
+        // Blocks the calling thread; Unity's WWW may not advance while the main thread spins, so
+        // this can end by timeout.
+        while (!download.isDone)
+        {
+            if (DateTime.Now > wait_time)
+            {
+                log += "Upload operation timed out!";
+                return false;
+            }
+        }
+
+        if (download.error != null)
+        {
+            log += download.error;
+            return false;
+        }
+
+        return true;
+    } //end function upload level
+
+    private static string GetXmlFileName(string inName)
+    {
+        // UTC keeps timestamps ordered the same for uploads from different time zones.
+        DateTime cur_time = DateTime.Now.ToUniversalTime();
+        string date_string = cur_time.ToString(datePatt_date);
+        string time_string = cur_time.ToString(datePatt_time);
+
+        string timestamp = date_string + "-" + time_string;
+        // Only spaces and question marks are replaced; other characters in the name go into the
+        // file name unchanged, and a name containing "__" still splits at the first one.
+        string sanitized_name = inName.Replace(" ", "_");
+        sanitized_name = sanitized_name.Replace("?", string.Empty);
+        return string.Format("{0}__{1}.xml", timestamp, sanitized_name);
+    }
+}//end class
