@@ -83,6 +83,7 @@ public class SelectionManager
 
         handler.MouseClicked += this.onMouseClicked;
         handler.MouseReleased += this.onMouseReleased;
+        handler.MouseDoubleClicked += this.onMouseDoubleClicked;
      }
 
     /// <summary>
