@@ -209,8 +209,8 @@ public class CurveLoader
         try
         {
             XmlElement camera_element = (XmlElement)root_element.GetElementsByTagName(cam_identifier)[0];
-            // createCameraPackage catches its own errors and returns default(CameraPackage), so
-            // this fallback only runs when the Camera element itself is missing.
+            // createCameraPackage logs its errors and throws them on, so a missing or unreadable
+            // Camera element falls back to the defaults below.
             camera_settings = createCameraPackage(camera_element);
         }
         catch (Exception camera_exc)
@@ -308,7 +308,7 @@ public class CurveLoader
         catch (Exception xml_exc)
         {
             CustomLogger.LogToGame(string.Format("Unable to fetch camera information from xml: {0}", xml_exc), CustomLogger.LOGTYPE.ERROR);
-            return default(CameraPackage);
+            throw;
         }
     }
 
@@ -381,6 +381,7 @@ public class CurveLoader
         created_line.Draw3DAuto();
 
 		created_line.SetColorsSmooth(lineColors);
+		created_line.SetWidths(line_widths);
 
         created_line.continuousTexture = true;
         created_line.AddTangents();

@@ -110,7 +110,7 @@ public class MovePulse : MonoBehaviour
         float scaletime = ScaleCurve.Evaluate(curve_time);
         // The size follows the curve width, so pulses on thicker curves are larger. A width of 5
         // with ObjectScale 0.2 gives 1.0 times the curve value.
-        float val = ScaleCurve.Evaluate(scaletime) * Curve.lineWidth * ObjectScale;
+        float val = scaletime * Curve.lineWidth * ObjectScale;
         scale.x = val;
         scale.y = val;
         scale.z = val;

@@ -58,13 +58,13 @@ public class RandomLines : MonoBehaviour
         line2.Draw();
 
 
-        // Make a continuous curve, 3.0f wide, from two sets of four input points.
+        // Make a discrete curve, 3.0f wide, from two sets of four input points.
         int curviness = 20;            // Number of points in between control points
         int numLines = 2;
         // With curviness 20 and numLines 2, this gives 80 points. The first MakeCurve writes from
         // index 0 and the second from index 40.
         int totalNumPoints = curviness * 2 * numLines;
-        VectorLine line3 = new VectorLine("Curve", new Vector2[totalNumPoints], null, 3.0f, LineType.Continuous);
+        VectorLine line3 = new VectorLine("Curve", new Vector2[totalNumPoints], null, 3.0f, LineType.Discrete);
         // Make it red from the middle of the curve onward, 
         Color[] curveColors = new Color[curviness * numLines];
         Color transparentBlue = new Color(1, 0, 0);
