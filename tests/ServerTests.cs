@@ -1,0 +1,48 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Xml;
+using Xunit;
+
+/// <summary>
+/// Uploads and downloads against the level server stand-in.
+/// </summary>
+public class ServerTests
+{
+    static void Upload(string inName)
+    {
+        XmlDocument level = new XmlDocument();
+        level.LoadXml(string.Format("<CurveObject><User name=\"{0}\" /></CurveObject>", inName));
+        XMLUploader uploader = new XMLUploader(inName, level);
+        Assert.True(uploader.UploadLevelCR(), uploader.mLog);
+    }
+
+    [Fact]
+    public void UploadsLandUnderTimestampedNamesAndTheNewestIsDownloaded()
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        try
+        {
+            Upload("First Level");
+            Thread.Sleep(1100);
+            DateTime before = DateTime.UtcNow.AddSeconds(-1);
+            Upload("Second Level?");
+
+            XMLDownloader downloader = new XMLDownloader();
+            Console.SetOut(output);
+            Assert.True(downloader.DownloadData(), downloader.Log);
+            Assert.Contains("Second Level?", downloader.mXMLAsText);
+            Match name = Regex.Match(output.ToString(), @"/xml/(\d{6}-\d{6})__Second_Level\.xml");
+            Assert.True(name.Success, output.ToString());
+            Assert.InRange(DateTime.ParseExact(name.Groups[1].Value, "yyMMdd-HHmmss", CultureInfo.InvariantCulture), before, DateTime.UtcNow);
+        }
+        finally
+        {
+            Console.SetOut(console);
+            Levels.Reset();
+        }
+    }
+}
