@@ -50,6 +50,38 @@ public class LevelTests
     }
 
     [Fact]
+    public void TheHeartbeatBlendsToANewPaceAndKnocksEachBeat()
+    {
+        PaceMaker pace = PaceMaker.Instance;
+        int knocks = 0;
+        PaceMaker.HeartBeatDelegate knocked = () => knocks++;
+        pace.HeartBeatKnocked += knocked;
+        try
+        {
+            pace.SetBPM(120, 0.25f);
+            pace.Update();
+            Assert.InRange(pace.GetBPM(), 60.1f, 119.5f);
+            for (int i = 0; i < 179; i++)
+            {
+                pace.Update();
+                Assert.InRange(pace.GetBeatTime(), 0, 1);
+            }
+            Assert.Equal(120, pace.GetBPM(), 0.5);
+            Assert.InRange(knocks, 4, 6);
+
+            pace.SetSpeed(1);
+            for (int i = 0; i < 60; i++)
+                pace.Update();
+            Assert.Equal(60, pace.GetBPM(), 0.5);
+        }
+        finally
+        {
+            pace.HeartBeatKnocked -= knocked;
+            pace.SetBPM(60, 0);
+        }
+    }
+
+    [Fact]
     public void SortDatesPicksTheNewestTimestampAndSkipsOtherNames()
     {
         XMLDownloader downloader = new XMLDownloader();

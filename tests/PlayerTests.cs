@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Xml;
 using Xunit;
 
 /// <summary>
@@ -35,6 +36,27 @@ public class PlayerTests
     }
 
     [Fact]
+    public void ALevelThatDoesNotLoadLeavesTheGameEmpty()
+    {
+        try
+        {
+            XmlDocument level = new XmlDocument();
+            level.LoadXml("<level></level>");
+            XMLUploader uploader = new XMLUploader("Broken", level);
+            Assert.True(uploader.UploadLevelCR(), uploader.mLog);
+            string output = Levels.Play("start.txt");
+
+            Assert.Contains("[Error] Unable to load level", output);
+            Assert.Empty(Shown(output, "object Junction"));
+            Assert.Empty(Shown(output, "line"));
+        }
+        finally
+        {
+            Levels.Reset();
+        }
+    }
+
+    [Fact]
     public void APulseIsSizedByTheScaleCurveOnce()
     {
         // After 15 frames the beat is at 0.25, after 30 at 0.5, where the curve (0, 0.5, 1 to
@@ -66,6 +88,8 @@ public class PlayerTests
             Assert.True(loader.LoadDataFromXML());
             Assert.Equal("Edit Tester", loader.mPreviousUserName);
             Assert.Equal(new uint[] { 10, 1, 2, 3 }, loader.mLineToPoints[loader.mVectorCurves[0]].Select(point => point.mNumber));
+            // An inner point keeps where it was dragged to.
+            Assert.InRange(loader.mWorldPoints[1].mPosition.y, 240, 260);
         }
         finally
         {
