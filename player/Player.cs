@@ -68,7 +68,8 @@ public static class Player
 
     public static void BuildLinesScene()
     {
-        new GameObject("Main Camera").AddComponent<Camera>();
+        // Where a new scene's camera stands, back from the origin.
+        new GameObject("Main Camera").AddComponent<Camera>().transform.position = new Vector3(0, 1, -10);
         GameObject lines = new GameObject("Lines");
         lines.AddComponent<MeshRenderer>();
         lines.AddComponent<RandomLines>();

@@ -13,6 +13,12 @@ public class PlayerTests
         return inOutput.Split('\n').Where(line => line.StartsWith(inPrefix)).ToArray();
     }
 
+    /// <summary>The screen position of a shown object.</summary>
+    static string At(string inLine)
+    {
+        return string.Join(" ", inLine.Split(' ').Skip(2).Take(2));
+    }
+
     static float[] Numbers(string inLine)
     {
         return Regex.Matches(inLine, @"-?\d+(\.\d+)?").Select(number => float.Parse(number.Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
@@ -27,7 +33,7 @@ public class PlayerTests
         Assert.Contains("Downloading file: http://levels.example/xml/261201-120000__Seed.xml", output);
         Assert.Contains("Creating: 4 selector objects...", output);
         Assert.Equal(new[] { "line curve_0 312 384 512 384", "line curve_1 512 384 712 384", "line curve_2 512 384 712 584" }, Shown(output, "line").Take(3));
-        Assert.Equal(new[] { "312 184", "312 384", "512 384", "712 384", "712 584" }, Shown(output, "object Junction").Take(5).Select(line => line.Split(' ')[2] + " " + line.Split(' ')[3]));
+        Assert.Equal(new[] { "312 184", "312 384", "512 384", "712 384", "712 584" }, Shown(output, "object Junction").Take(5).Select(At));
         string[] pulses = Shown(output, "object Pulse");
         Assert.Equal(6, pulses.Length);
         Assert.Contains("_TintColor RGBA(1.000, 0.000, 0.000, 1.000)", pulses[0]);
@@ -75,7 +81,7 @@ public class PlayerTests
             string output = Levels.Play("edit.txt");
 
             string[] selectors = Shown(output, "object Selector");
-            Assert.Equal(new[] { "312 384", "379 484", "445 484", "512 384" }, selectors.Take(4).Select(line => line.Split(' ')[2] + " " + line.Split(' ')[3]));
+            Assert.Equal(new[] { "312 384", "379 484", "445 484", "512 384" }, selectors.Take(4).Select(At));
             // While it is dragged over the junction of point 10, the first selector is red.
             Assert.StartsWith("object Selector(Clone) 312 184", selectors[4]);
             Assert.EndsWith("_Color RGBA(1.000, 0.000, 0.000, 1.000)", selectors[4].Trim());
