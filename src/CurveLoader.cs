@@ -1,6 +1,7 @@
 using Vectrosity;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 using UnityEngine;
@@ -240,9 +241,12 @@ public class CurveLoader
         for (int i = 0; i < number_of_points; i++)
         {
             WorldPoint temp_point = createWorldPoint((XmlElement)point_node_list[i]);
+            // A point that failed to parse is null here; the curves need every point, so the load
+            // fails as it does for other unreadable elements.
+            if (temp_point == null)
+                return false;
             world_points.Add(temp_point);
-            // Add throws if the same WorldPoint is already a key; a point that failed to parse is
-            // null here, and Add throws on a null key.
+            // Add throws if the same WorldPoint is already a key.
             point_to_lines.Add(temp_point, new List<VectorLine>());
         }
 
@@ -288,20 +292,19 @@ public class CurveLoader
         {
             string camera_pos_attr = inCameraElement.GetAttributeNode(cam_pos_attr).Value;
             string[] pos_attr_split = camera_pos_attr.Split(',');
-            // Convert.ToSingle parses with the current culture, so "1.5" reads differently where
-            // the decimal separator is a comma.
-            Vector3 cam_position = new Vector3(Convert.ToSingle(pos_attr_split[0]), Convert.ToSingle(pos_attr_split[1]), Convert.ToSingle(pos_attr_split[2]));
+            // Numbers are read with the invariant culture, as CurveWriter writes them.
+            Vector3 cam_position = new Vector3(Convert.ToSingle(pos_attr_split[0], CultureInfo.InvariantCulture), Convert.ToSingle(pos_attr_split[1], CultureInfo.InvariantCulture), Convert.ToSingle(pos_attr_split[2], CultureInfo.InvariantCulture));
 
             string camera_rot_attr = inCameraElement.GetAttributeNode(cam_rot_attr).Value;
             string[] rot_attr_split = camera_rot_attr.Split(',');
-            Vector3 cam_rotation = new Vector3(Convert.ToSingle(rot_attr_split[0]), Convert.ToSingle(rot_attr_split[1]), Convert.ToSingle(rot_attr_split[2]));
+            Vector3 cam_rotation = new Vector3(Convert.ToSingle(rot_attr_split[0], CultureInfo.InvariantCulture), Convert.ToSingle(rot_attr_split[1], CultureInfo.InvariantCulture), Convert.ToSingle(rot_attr_split[2], CultureInfo.InvariantCulture));
 
             string camera_clipping_attr = inCameraElement.GetAttributeNode(cam_clip_attr).Value;
             string[] clip_attr_split = camera_clipping_attr.Split(',');
-            Vector2 cam_clipping_planes = new Vector2(Convert.ToSingle(clip_attr_split[0]), Convert.ToSingle(clip_attr_split[1]));
+            Vector2 cam_clipping_planes = new Vector2(Convert.ToSingle(clip_attr_split[0], CultureInfo.InvariantCulture), Convert.ToSingle(clip_attr_split[1], CultureInfo.InvariantCulture));
 
             string camera_fov_attr = inCameraElement.GetAttributeNode(cam_fov_attr).Value;
-            float cam_fov = Convert.ToSingle(camera_fov_attr);
+            float cam_fov = Convert.ToSingle(camera_fov_attr, CultureInfo.InvariantCulture);
 
             return new CameraPackage(cam_position, cam_rotation, cam_clipping_planes, cam_fov);
         }
@@ -322,19 +325,19 @@ public class CurveLoader
         try
         {
             //Width attribute, single
-            float point_width = Convert.ToSingle(inElement.GetAttributeNode(point_width_attr).Value);
+            float point_width = Convert.ToSingle(inElement.GetAttributeNode(point_width_attr).Value, CultureInfo.InvariantCulture);
             //Number attribute, unsigned int
             uint point_number = Convert.ToUInt32(inElement.GetAttributeNode(point_number_attr).Value);
             //Position attribute, 3ple float
             string point_pos_attr = inElement.GetAttributeNode(point_position_attr).Value;
             string[] pos_attr_split = point_pos_attr.Split(',');
-            Vector3 point_position = new Vector3(Convert.ToSingle(pos_attr_split[0]), Convert.ToSingle(pos_attr_split[1]), Convert.ToSingle(pos_attr_split[2]));
+            Vector3 point_position = new Vector3(Convert.ToSingle(pos_attr_split[0], CultureInfo.InvariantCulture), Convert.ToSingle(pos_attr_split[1], CultureInfo.InvariantCulture), Convert.ToSingle(pos_attr_split[2], CultureInfo.InvariantCulture));
             //Color attribute, 3ple float
             string point_col_attr = inElement.GetAttributeNode(point_color_attr).Value;
             string[] col_attr_split = point_col_attr.Split(',');
             // Colour is three floats, so alpha takes Color's default of 1; values are expected in
             // 0 to 1.
-            Color point_color = new Color(Convert.ToSingle(col_attr_split[0]), Convert.ToSingle(col_attr_split[1]), Convert.ToSingle(col_attr_split[2]));
+            Color point_color = new Color(Convert.ToSingle(col_attr_split[0], CultureInfo.InvariantCulture), Convert.ToSingle(col_attr_split[1], CultureInfo.InvariantCulture), Convert.ToSingle(col_attr_split[2], CultureInfo.InvariantCulture));
 
             return new WorldPoint(point_position, point_color, point_width, point_number);
         }

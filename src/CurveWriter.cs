@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -123,8 +124,8 @@ public class CurveWriter
     /// <param name="ioDocument">Io document.</param>
     private void AddDeclaration(ref XmlDocument ioDocument)
 	{
-		// ASCII encoding makes Save write characters outside ASCII as character references.
-		XmlDeclaration xml_declaration = ioDocument.CreateXmlDeclaration("1.0", "ASCII", "yes");
+		// UTF-8, as XMLUploader sends it, keeps characters outside ASCII in names and mails.
+		XmlDeclaration xml_declaration = ioDocument.CreateXmlDeclaration("1.0", "UTF-8", "yes");
 		ioDocument.AppendChild(xml_declaration);
 	}
 
@@ -136,19 +137,17 @@ public class CurveWriter
 
 			XmlAttribute color = inDocument.CreateAttribute(point_color_attr);
 			// Writes ", " separators; the loader splits on ',' and Convert.ToSingle accepts the
-			// leading space.
-			color.Value = string.Format("{0}, {1}, {2}", point.mColor.r, point.mColor.g, point.mColor.b);
+			// leading space. Numbers use the invariant culture, as the loader reads them.
+			color.Value = string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}", point.mColor.r, point.mColor.g, point.mColor.b);
 
             XmlAttribute width = inDocument.CreateAttribute(point_width_attr);
-			// ToString uses the current culture, so the file only reads back with the same decimal
-			// separator.
-			width.Value = point.mWidth.ToString();
+			width.Value = point.mWidth.ToString(CultureInfo.InvariantCulture);
 
             XmlAttribute number = inDocument.CreateAttribute(point_number_attr);
             number.Value = point.mNumber.ToString();
 
             XmlAttribute position = inDocument.CreateAttribute(point_position_attr);
-            position.Value = string.Format("{0}, {1}, {2}", point.mPosition.x, point.mPosition.y, point.mPosition.z);
+            position.Value = string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}", point.mPosition.x, point.mPosition.y, point.mPosition.z);
 
             point_element.Attributes.Append(color);
             point_element.Attributes.Append(width);
@@ -233,16 +232,16 @@ public class CurveWriter
     private void AddCamInfo(ref XmlElement inCamElement, ref XmlDocument inDocument, CameraPackage inCameraPackage)
     {
         XmlAttribute cam_position = inDocument.CreateAttribute(cam_pos_attr);
-        cam_position.Value = string.Format("{0}, {1}, {2}", inCameraPackage.mPosition.x, inCameraPackage.mPosition.y, inCameraPackage.mPosition.z);
+        cam_position.Value = string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}", inCameraPackage.mPosition.x, inCameraPackage.mPosition.y, inCameraPackage.mPosition.z);
 
         XmlAttribute cam_rotation = inDocument.CreateAttribute(cam_rot_attr);
-        cam_rotation.Value = string.Format("{0}, {1}, {2}", inCameraPackage.mRotation.x, inCameraPackage.mRotation.y, inCameraPackage.mRotation.z);
+        cam_rotation.Value = string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}", inCameraPackage.mRotation.x, inCameraPackage.mRotation.y, inCameraPackage.mRotation.z);
 
         XmlAttribute cam_clipping = inDocument.CreateAttribute(cam_clip_attr);
-        cam_clipping.Value = string.Format("{0}, {1}", inCameraPackage.mClippingPlanes.x, inCameraPackage.mClippingPlanes.y);
+        cam_clipping.Value = string.Format(CultureInfo.InvariantCulture, "{0}, {1}", inCameraPackage.mClippingPlanes.x, inCameraPackage.mClippingPlanes.y);
 
         XmlAttribute cam_fov = inDocument.CreateAttribute(cam_fov_attr);
-        cam_fov.Value = inCameraPackage.mFieldOfView.ToString();
+        cam_fov.Value = inCameraPackage.mFieldOfView.ToString(CultureInfo.InvariantCulture);
 
         inCamElement.Attributes.Append(cam_position);
         inCamElement.Attributes.Append(cam_rotation);

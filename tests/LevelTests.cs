@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,13 +10,17 @@ using Xunit;
 public class LevelTests
 {
     [Theory]
-    [InlineData(CurveLoader.LINE_STYLE.LINE, 4)]
-    [InlineData(CurveLoader.LINE_STYLE.SPLINE, 13)]
-    public void CurveLoaderReadsTheSeedLevel(CurveLoader.LINE_STYLE inStyle, int inPointsPerLine)
+    [InlineData(CurveLoader.LINE_STYLE.LINE, 4, "")]
+    [InlineData(CurveLoader.LINE_STYLE.SPLINE, 13, "de-DE")]
+    public void CurveLoaderReadsTheSeedLevel(CurveLoader.LINE_STYLE inStyle, int inPointsPerLine, string inCulture)
     {
         CurveLoader loader = new CurveLoader(Levels.SeedText) { mLineStyle = inStyle };
 
+        // The file's numbers read the same where the decimal separator is a comma.
+        CultureInfo.CurrentCulture = new CultureInfo(inCulture);
         Assert.True(loader.LoadDataFromXML());
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Assert.Equal(new Color(1, 0.5f, 0), loader.mWorldPoints[1].mColor);
         Assert.Equal(11, loader.mNumberOfWorldPoints);
         Assert.Equal(new Vector3(-200, 150, 0), loader.mWorldPoints[1].mPosition);
         Assert.Equal(new[] { "curve_0", "curve_1", "curve_2" }, loader.mVectorCurves.Select(line => line.name));
@@ -47,6 +52,8 @@ public class LevelTests
         Assert.False(new CurveLoader("<CurveObject><Points>").LoadDataFromXML());
         Assert.False(new CurveLoader("<CurveObject><Points /></CurveObject>").LoadDataFromXML());
         Assert.False(new CurveLoader(null).LoadDataFromXML());
+        // A point without its width fails the load rather than throwing.
+        Assert.False(new CurveLoader(Levels.SeedText.Replace("width=\"8\" number=\"1\"", "number=\"1\"")).LoadDataFromXML());
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -164,15 +165,20 @@ public class SceneTests : IClassFixture<GameScene>
     public void CurveWriterStoresTheLevelAtAGivenPath()
     {
         string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xml");
-        CameraPackage camera = new CameraPackage(new Vector3(10, 20, -900), new Vector3(0, 90, 0), new Vector2(1, 500), 45);
-        Assert.True(new CurveWriter().CreateXMLFromCurves("Writer", "writer@levels.example", camera, path));
+        CameraPackage camera = new CameraPackage(new Vector3(10.5f, 20, -900), new Vector3(0, 90, 0), new Vector2(1, 500), 45.5f);
+        // Written and read back where the decimal separator is a comma.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Assert.True(new CurveWriter().CreateXMLFromCurves("Wrïter", "writer@levels.example", camera, path));
 
         CurveLoader loader = new CurveLoader(File.ReadAllText(path));
         Assert.True(loader.LoadDataFromXML());
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Assert.Equal(camera.mPosition, loader.CameraSettings.mPosition);
         Assert.Equal(camera.mRotation, loader.CameraSettings.mRotation);
         Assert.Equal(camera.mClippingPlanes, loader.CameraSettings.mClippingPlanes);
-        Assert.Equal(45, loader.CameraSettings.mFieldOfView);
+        Assert.Equal(45.5f, loader.CameraSettings.mFieldOfView);
+        Assert.Equal("Wrïter", loader.mPreviousUserName);
+        Assert.Equal(GlobalGameState.Instance.mWorldPoints.Select(point => point.mColor), loader.mWorldPoints.Select(point => point.mColor));
         Assert.Equal(11, loader.mNumberOfWorldPoints);
         Assert.Equal(3, loader.mNumberOfCurves);
     }
