@@ -81,7 +81,7 @@ public class MovePulse : MonoBehaviour
     {
         if (inVectorLine == Curve)
         {
-            int new_curve_index = UnityEngine.Random.Range(0, GlobalGameState.Instance.mVectorLineCount - 1);
+            int new_curve_index = UnityEngine.Random.Range(0, GlobalGameState.Instance.mVectorLineCount);
             Curve = GlobalGameState.Instance.mVectorLines[new_curve_index];
         }
     }

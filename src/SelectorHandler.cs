@@ -101,8 +101,9 @@ public class SelectorHandler : MonoBehaviour
     /// </summary>
     void Update()
     {
-        // Dragging only happens while the button is held and a selector has been clicked.
-        if (!click_handler.mMouseDown)
+        // Dragging only happens while the button is held and a selector has been clicked; without
+        // a click handler (see Start) there is no drag.
+        if (click_handler == null || !click_handler.mMouseDown)
             return;
         
         //make sure that we've got an active selector

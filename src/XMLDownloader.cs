@@ -81,7 +81,12 @@ public class XMLDownloader
             }
         }
 
-        // The text may be empty or an error page; only completion is checked.
+        if (download_handle.error != null)
+        {
+            log += download_handle.error;
+            return false;
+        }
+
         mXMLAsText = download_handle.text;
         return true;
     }

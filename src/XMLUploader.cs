@@ -5,6 +5,8 @@ using System.IO;
 using System.Xml; 
 
 using System.Text;
+using System.Globalization;
+using System.Text.RegularExpressions;
 
 using System.Collections.Generic;
 
@@ -59,8 +61,7 @@ public class XMLUploader
     public bool UploadLevelCR()
     {
         CustomLogger.LogToGame("Commencing Upload!", CustomLogger.LOGTYPE.MESSAGE);
-        // ASCII encoding turns any non-ASCII character in the document into '?'.
-        byte[] levelData = System.Text.Encoding.ASCII.GetBytes(mXmlDocument.OuterXml);
+        byte[] levelData = System.Text.Encoding.UTF8.GetBytes(mXmlDocument.OuterXml);
 
         string fileName = GetXmlFileName(mUserName);
         CustomLogger.LogToGame("xml file name is: " + fileName, CustomLogger.LOGTYPE.MESSAGE);
@@ -105,14 +106,16 @@ public class XMLUploader
     {
         // UTC keeps timestamps ordered the same for uploads from different time zones.
         DateTime cur_time = DateTime.Now.ToUniversalTime();
-        string date_string = cur_time.ToString(datePatt_date);
-        string time_string = cur_time.ToString(datePatt_time);
+        // The invariant culture's calendar, as sortDates reads it back.
+        string date_string = cur_time.ToString(datePatt_date, CultureInfo.InvariantCulture);
+        string time_string = cur_time.ToString(datePatt_time, CultureInfo.InvariantCulture);
 
         string timestamp = date_string + "-" + time_string;
-        // Only spaces and question marks are replaced; other characters in the name go into the
-        // file name unchanged, and a name containing "__" still splits at the first one.
+        // Spaces become underscores and any character outside ASCII letters, digits, '_', '.' and
+        // '-' is dropped, so the name survives the upload's header, the server's file name and the
+        // download's URL; a name containing "__" still splits at the first one.
         string sanitized_name = inName.Replace(" ", "_");
-        sanitized_name = sanitized_name.Replace("?", string.Empty);
+        sanitized_name = Regex.Replace(sanitized_name, "[^A-Za-z0-9_.-]", string.Empty);
         return string.Format("{0}__{1}.xml", timestamp, sanitized_name);
     }
 }//end class
