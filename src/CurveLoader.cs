@@ -140,10 +140,10 @@ public class CurveLoader
     /// <summary>
 	/// Initializes a new instance of the <see cref="CurveLoader"/> class.
 	/// </summary>
-	/// <param name="inPath">In path.</param>
-    public CurveLoader(string inPath)
+	/// <param name="inXMLString">In XML string.</param>
+    public CurveLoader(string inXMLString)
     {
-        xml_string = inPath;
+        xml_string = inXMLString;
     }
 
     /// <summary>
