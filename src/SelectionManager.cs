@@ -89,7 +89,7 @@ public class SelectionManager
     /// <summary>
     /// Capture when mouse has been released from being held.
     /// </summary>
-    void onMouseReleased(Vector2 outScreenPos, Vector3 outWorldPos, Ray OutScreenRay)
+    void onMouseReleased(Vector2 inScreenPos, Vector3 inWorldPos, Ray inScreenRay)
     {
         
     }

@@ -210,7 +210,7 @@ public class SelectorHandler : MonoBehaviour
     /// Capture ending mouse input and adjust graph accordingly.  This is the end of participation
     /// in the selector object.  
     /// </summary>
-    void onMouseReleased(Vector2 outScreenPos, Vector3 outWorldPos, Ray OutScreenRay)
+    void onMouseReleased(Vector2 inScreenPos, Vector3 inWorldPos, Ray inScreenRay)
     {
         //add the new selector point to the original points
         if (active_selector == null)
@@ -230,7 +230,7 @@ public class SelectorHandler : MonoBehaviour
         WorldPoint target_point = null;
         
         //pull out new target point
-        GameObject target = SelectionManager.Instance.GetNewJunction(OutScreenRay);
+        GameObject target = SelectionManager.Instance.GetNewJunction(inScreenRay);
         //if selected, do real node calcs
         if (target != null) 
         {
