@@ -236,8 +236,8 @@ public class SelectorHandler : MonoBehaviour
         {
             // Junction objects are expected to carry a JunctionState holding the point they
             // represent.
-            JunctionState target_selector = target.GetComponent<JunctionState>();
-            target_point = target_selector.mBoundPoint;
+            JunctionState target_junction = target.GetComponent<JunctionState>();
+            target_point = target_junction.mBoundPoint;
         }    
         else                                                                    //default to nearest
         {
