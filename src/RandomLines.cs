@@ -67,17 +67,17 @@ public class RandomLines : MonoBehaviour
         VectorLine line3 = new VectorLine("Curve", new Vector2[totalNumPoints], null, 3.0f, LineType.Discrete);
         // Make it red from the middle of the curve onward, 
         Color[] curveColors = new Color[curviness * numLines];
-        Color transparentBlue = new Color(1, 0, 0);
-        Color transparentGreen = new Color(0, 1, 0);
+        Color red = new Color(1, 0, 0);
+        Color green = new Color(0, 1, 0);
         j = 0;
         foreach (Color i in curveColors)
         {
             // Entries from index curviness onward get (1,0,0), and the earlier entries get
             // (0,1,0).
             if (j > curviness - 1)
-                curveColors[j] = transparentBlue;
+                curveColors[j] = red;
             else
-                curveColors[j] = transparentGreen;
+                curveColors[j] = green;
             j++;
         }
 
