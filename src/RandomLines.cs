@@ -35,8 +35,7 @@ public class RandomLines : MonoBehaviour
         float[] widths = new float[numberOfPoints - 1];
         for (int i = 0; i < widths.Length; i++)
         {
-            float random = Random.value * lineWidth;
-            widths[i] = random;
+            widths[i] = Random.value * lineWidth;
         }
 
         // Make a line from the random points and colors, using this object's material, lineWidth wide
