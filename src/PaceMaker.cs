@@ -29,7 +29,7 @@ public class PaceMaker
 
     //conversion between speed and bmp
     private static float SPEED_TO_BPM = 60.0f;
-    private static float BPM_TO_SPEED = 1.0f / 60.0f;
+    private static float BPM_TO_SPEED = 1.0f / SPEED_TO_BPM;
 
 
 
