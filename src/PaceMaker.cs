@@ -27,14 +27,14 @@ public class PaceMaker
 
     private PaceMaker() { }
 
-    //conversion between speed and bmp
+    //conversion between speed and bpm
     private static float SPEED_TO_BPM = 60.0f;
     private static float BPM_TO_SPEED = 1.0f / SPEED_TO_BPM;
 
 
 
 
-    float bmp_velocity;
+    float speed_velocity;
     float beat_time;        //time left until another beat
     public float BlendTime;
 
@@ -50,9 +50,9 @@ public class PaceMaker
     /// </summary>
     public void Update()
     {
-        // SmoothDamp eases speed toward target_speed over about BlendTime seconds. bmp_velocity
+        // SmoothDamp eases speed toward target_speed over about BlendTime seconds. speed_velocity
         // carries the damping state between frames, so it must persist.
-        speed = Mathf.SmoothDamp(speed, target_speed, ref bmp_velocity, BlendTime);
+        speed = Mathf.SmoothDamp(speed, target_speed, ref speed_velocity, BlendTime);
         // beat_time climbs from 0 to 1 once per beat. Speed 1 is one beat per second (60 BPM), and
         // speed 2 is two beats per second.
         beat_time += Time.deltaTime * speed;
