@@ -21,7 +21,7 @@ public class XMLUploader
     /// </summary>
     public static string datePatt_time = "HHmmss";
 
-    static int smDownloadWaitInSeconds = 10;
+    static int smUploadWaitInSeconds = 10;
 
     static string smPHPScript = @"http://www.levels.example/test/upload.php";
     static string smXMLPathPrefix = @"http://www.levels.example/xml/";
@@ -78,13 +78,13 @@ public class XMLUploader
         form.AddBinaryData("file", levelData, fileName, "text/xml");
 
         // provide form as postdata
-        WWW download = new WWW(smPHPScript, form);
+        WWW upload = new WWW(smPHPScript, form);
 
         // wait till we are done uploading
-        DateTime wait_time = DateTime.Now.AddSeconds(smDownloadWaitInSeconds);
+        DateTime wait_time = DateTime.Now.AddSeconds(smUploadWaitInSeconds);
         // Blocks the calling thread; Unity's WWW may not advance while the main thread spins, so
         // this can end by timeout.
-        while (!download.isDone)
+        while (!upload.isDone)
         {
             if (DateTime.Now > wait_time)
             {
@@ -93,9 +93,9 @@ public class XMLUploader
             }
         }
 
-        if (download.error != null)
+        if (upload.error != null)
         {
-            log += download.error;
+            log += upload.error;
             return false;
         }
 
