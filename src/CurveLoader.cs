@@ -344,8 +344,6 @@ public class CurveLoader
         catch (Exception point_exc)
         {
             CustomLogger.LogToGame(string.Format("Unable to generate world point from Element: {0}", point_exc.ToString()), CustomLogger.LOGTYPE.ERROR);
-            // Each VectorLine gets one fewer colour and width than it has vertices, one per
-            // segment; with 3 vertices, colours come from the first two points.
             return null;
         } 
     }
@@ -358,6 +356,8 @@ public class CurveLoader
     {
         XmlNodeList vertex_node_list = inPolyLineElement.GetElementsByTagName(vertex_identifier); //Get all vertices
         Vector3[] vertex_positions = new Vector3[vertex_node_list.Count]; //Setup list of actual Vector3 points
+        // Each VectorLine gets one fewer colour and width than it has vertices, one per
+        // segment; with 3 vertices, colours come from the first two points.
         Color[] lineColors = new Color[vertex_node_list.Count - 1];
         float[] line_widths = new float[vertex_node_list.Count - 1];
         WorldPoint[] world_point_list = new WorldPoint[vertex_node_list.Count];
